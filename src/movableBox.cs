@@ -75,7 +75,7 @@ public class movableBox : MonoBehaviour {
 					checkAchievements();
 					
 					PlaySound(0);
-				} 
+				} else {StartCoroutine(jump());}
 			}
 		}
 		if(moving){
