@@ -58,7 +58,7 @@ public static class Scenes {
 	/// <summary>
 	/// A level from its map, with the goal's result screen and the in-level buttons.
 	/// </summary>
-	public static pathfinder Level(params string[] rows) {
+	public static void Level(params string[] rows) {
 		int pickups = LayerMask.NameToLayer("PickupLayer");
 		for(int r = 0; r < rows.Length; r++) {
 			for(int c = 0; c < rows[r].Length; c++) {
@@ -107,7 +107,6 @@ public static class Scenes {
 		hud.nextLevelButton.gameObject.AddComponent<Image>();
 		hud.lockedButton = new Sprite();
 		hud.pausescreen = Hidden("pause screen", hud.transform);
-		return Object.FindObjectsOfType<pathfinder>().FirstOrDefault();
 	}
 
 	static goalArea Goal(Vector3 at) {

@@ -21,10 +21,10 @@ public class Object {
 		var map = new Dictionary<Object, Object>();
 		GameObject copy = Copy(original as GameObject ?? ((Component)original).gameObject, map);
 		// Fields that point into the copied hierarchy point at the copies.
-		foreach (Object o in map.Values.ToList()) {
-			for (System.Type t = o.GetType(); o is Component && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType) {
+		foreach (Component c in map.Values.OfType<Component>().ToList()) {
+			for (System.Type t = c.GetType(); t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType) {
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if (f.GetValue(o) is Object v && map.TryGetValue(v, out Object to)) { f.SetValue(o, to); }
+					if (f.GetValue(c) is Object v && map.TryGetValue(v, out Object to)) { f.SetValue(c, to); }
 				}
 			}
 		}

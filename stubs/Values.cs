@@ -72,7 +72,7 @@ public static class Time {
 }
 
 public enum KeyCode { S, Escape }
-public enum Space { World, Self }
+public enum Space { World }
 
 // The host sets these for one frame; mousePosition stays where it was put.
 public static class Input {
