@@ -142,7 +142,7 @@ public class goalArea : MonoBehaviour {
 			yield return null;
 		}
 
-		if(percentage >= 100f) {
+		if(totalScore / maxScore >= 1f) {
 			balloon.SetActive(true);
 			audio.clip = audioClip[2];
 			audio.Play();

@@ -14,6 +14,7 @@ public class jukebox : MonoBehaviour {
 	void Awake() {
 		if (instance != null && instance != this) {
 			Destroy(this.gameObject);
+			return;
 		}else {
 			instance = this;
 		}
@@ -23,7 +24,9 @@ public class jukebox : MonoBehaviour {
 	}
 
 	void OnLevelWasLoaded (int level) {
-		determineMusic(level);
+		if (instance == this) {
+			determineMusic(level);
+		}
 	}
 
 	void determineMusic(int lvl){

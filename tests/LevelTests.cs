@@ -207,11 +207,11 @@ public class LevelTests : Play {
 		PlayerPrefs.SetFloat("score1", 100f);
 		Level("#######", "#P*$.G#", "#######");
 		goalArea goal = Find<goalArea>();
-		goal.maxScore = 900;
+		goal.maxScore = 452;
 		Engine.Run(8f);
 		Assert.Equal(new[] { 2, 2, 2, 1, 5 }, new[] { "stars1", "worldstar0", "allstar", "allbloon", "levelProgress0" }.Select(k => PlayerPrefs.GetInt(k, 0)));
 		Assert.Equal(450f, PlayerPrefs.GetFloat("score1", 0f));
-		Assert.Equal("50% of Max", goal.percentText.text);
+		Assert.Equal("100% of Max", goal.percentText.text);
 		Assert.False(goal.balloon.activeSelf);
 		Assert.True(goal.imageNewRecord.fillAmount >= 1f);
 		Assert.Equal("new record", goal.audio.clip.name);

@@ -78,7 +78,10 @@ public class MenuTests : Play {
 		Load(3);
 		Assert.Equal("level theme", music.audio.clip.name);
 		Assert.True(music.audio.time < 0.1f);
-		Load(0);
+		Application.LoadLevel(0);
+		Engine.Frame();
+		Assert.DoesNotContain(Object.FindObjectsOfType<jukebox>(), j => j != music && j.audio.isPlaying);
+		Engine.Run(0.05f);
 		Assert.Equal(new[] { music.gameObject }, GameObject.FindGameObjectsWithTag("Jukebox"));
 		Assert.Equal("menu theme", music.audio.clip.name);
 	}
