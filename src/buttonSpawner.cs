@@ -45,8 +45,8 @@ void Update(){
 		nextWorld(0);
 	}
 }
-void spawnButtons(int bb){
-	for (int i = bb; i < bb+numberOfLevels; i++){
+void spawnButtons(int firstLevel){
+	for (int i = firstLevel; i < firstLevel+numberOfLevels; i++){
 levelButton go =	Instantiate (button,Vector3.zero,Quaternion.identity) as levelButton;
 		go.levelName = i;
 		go.transform.SetParent(transform);	

@@ -9,7 +9,7 @@ public class levelButton : MonoBehaviour {
 	public GameObject StarB;
 	public GameObject StarC;
 	public GameObject Flag;
-	private Button bb;
+	private Button button;
 	private int stars;
 	private int complete;
 	private int levelProgress;
@@ -22,13 +22,13 @@ public class levelButton : MonoBehaviour {
 		currentWorld = PlayerPrefs.GetInt("currentWorld",0);
 		// The same default as goalArea: the world's first level is always open.
 		levelProgress = PlayerPrefs.GetInt("levelProgress"+currentWorld,currentWorld*12+1);
-		bb = GetComponent<Button>();
+		button = GetComponent<Button>();
 		
 		if (levelName > levelProgress)
 		{
-			bb.interactable = false;
+			button.interactable = false;
 		} else {
-			bb.interactable = true;
+			button.interactable = true;
 		}
 		
 		stars = PlayerPrefs.GetInt("stars" + levelName,0);

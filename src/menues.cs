@@ -14,9 +14,9 @@ public class menues : MonoBehaviour {
 	public setVolume optionsSounds;
 
 	void Start () {
-		GameObject[] propdebuger = GameObject.FindGameObjectsWithTag("Jukebox");
-		if(propdebuger.Length > 0) {
-			this.jukebox = propdebuger[0].gameObject.GetComponent<jukebox>();
+		GameObject[] jukeboxes = GameObject.FindGameObjectsWithTag("Jukebox");
+		if(jukeboxes.Length > 0) {
+			this.jukebox = jukeboxes[0].gameObject.GetComponent<jukebox>();
 		}
 		
 		Screen.sleepTimeout = 0;
