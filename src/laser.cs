@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class laser : MonoBehaviour {
 
-	private float lenght;
+	private float length;
 	private pathfinder player;
 	private Vector3 focusPoint;
 
@@ -22,17 +22,17 @@ public class laser : MonoBehaviour {
 		
 			RaycastHit hit;
 			if (Physics.Raycast(focusPoint, transform.forward, out hit,10f ,mask)) {
-				this.lenght = hit.distance;
+				this.length = hit.distance;
 	 		}else {
 				// With no hit within 10 units, 0.51 leaves a beam of 0.01.
-				this.lenght = 0.51f;	
+				this.length = 0.51f;	
 			}
 			// The cast starts half a unit behind, so 0.5 is taken off the hit distance.
-			transform.localScale = new Vector3(1f, 1f, this.lenght - 0.5f);
+			transform.localScale = new Vector3(1f, 1f, this.length - 0.5f);
 		
 			// ~mask is the pickup layer alone, checked only up to the beam's end. The player is
 			// caught only if it sits on that layer.
-			if (Physics.Raycast(focusPoint, transform.forward, out hit, this.lenght, ~mask)) {
+			if (Physics.Raycast(focusPoint, transform.forward, out hit, this.length, ~mask)) {
 				if (hit.transform.tag == "Player"){
 					
 					player.Respawn();
